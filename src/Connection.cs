@@ -1,0 +1,9 @@
+using UnityEngine.Events;
+
+namespace AutoUpdater
+{
+    public abstract class Connection
+    {
+        
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using UnityEngine.Events;
+
+namespace AutoUpdater
+{
+    [System.Serializable]
+    public class DownloadProgressEvent : UnityEvent<int>
+    {
+    }
+}

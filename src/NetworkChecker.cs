@@ -1,0 +1,6 @@
+namespace AutoUpdater
+{
+    public class NetworkChecker
+    {
+    }
+}
