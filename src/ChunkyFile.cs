@@ -51,7 +51,7 @@ namespace AutoUpdater
 
         public static async Task<bool> WriteChunk(string filepath, byte[] data, int byteOffset)
         {
-            Logger.Assert(File.Exists(filepath), Messages.InvalidArgument("filepath", Messages.FileNotFound("filepath")));
+            Logger.Assert(File.Exists(filepath), Messages.InvalidArgument("filepath", Messages.FileNotFound(filepath)));
             Logger.Assert(data != null, Messages.InvalidArgument("data", Messages.NullReference("data")));
             Logger.Assert(byteOffset >= 0, Messages.InvalidArgument("byteOffset", Messages.IndexOutOfRange("byteOffset", byteOffset)));
             if (data == null || !File.Exists(filepath) || byteOffset < 0)

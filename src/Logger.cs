@@ -22,7 +22,7 @@ namespace AutoUpdater
 
         public static void Assert(bool condition, string message = "", [CallerFilePath] string file = "", [CallerLineNumber] int line = 0)
         {
-            
+            Debug.Assert(condition, message);
         }
     }
 }
