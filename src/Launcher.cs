@@ -60,7 +60,7 @@ namespace AutoUpdater
                     await LaunchGame();
                 }
 
-                if (QuitOnLaunchGame)
+                if (AutoLaunchGame && QuitOnLaunchGame)
                 {
                     Application.Quit();
                 }
@@ -97,8 +97,15 @@ namespace AutoUpdater
             
             if (localVersion != null && string.Equals(localVersion, remoteVersion, StringComparison.OrdinalIgnoreCase))
             {
-                OnLaunchingGame?.Invoke();
-                await LaunchGame();
+                if (AutoLaunchGame)
+                {
+                    OnLaunchingGame?.Invoke();
+                    await LaunchGame();
+                    if (QuitOnLaunchGame)
+                    {
+                        Application.Quit();
+                    }
+                }
             }
             else
             {
@@ -125,6 +132,10 @@ namespace AutoUpdater
                 {
                     OnLaunchingGame?.Invoke();
                     await LaunchGame();
+                    if (QuitOnLaunchGame)
+                    {
+                        Application.Quit();
+                    }
                 }
             }
         }

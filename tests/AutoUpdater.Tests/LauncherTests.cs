@@ -62,6 +62,20 @@ public sealed class LauncherTests : System.IDisposable
     }
 
     [Fact]
+    public async Task RunWithoutAutoLaunchLeavesAnUpToDateGameAlone()
+    {
+        ZipFile.ExtractToDirectory(Path.Combine(folder, "Build.zip"), Path.Combine(folder, "Game"));
+        bool launching = false;
+        launcher.OnLaunchingGame = new UnityEngine.Events.UnityEvent();
+        launcher.OnLaunchingGame.AddListener(() => launching = true);
+        launcher.AutoLaunchGame = false;
+
+        await launcher.Run();
+
+        Assert.False(launching);
+    }
+
+    [Fact]
     public async Task RunWithoutAServerFails()
     {
         string failure = null;
