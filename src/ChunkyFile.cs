@@ -5,7 +5,7 @@ namespace AutoUpdater
 {
     public class ChunkyFile
     {
-        public static async Task<(byte[], int)> ReadChunk(string filepath, int index, int chunkSize)
+        public static async Task<(byte[], long)> ReadChunk(string filepath, int index, int chunkSize)
         {
             if (!File.Exists(filepath))
             {
@@ -30,7 +30,7 @@ namespace AutoUpdater
             var lastChunkSize = (int) (fileSize % chunkSize);
             var totalChunks = ((fileSize - lastChunkSize) / chunkSize) + 1; // +1 for last chunk of bytes.
             bool isLast = index == totalChunks - 1;
-            int offset = index * chunkSize;
+            long offset = (long) index * chunkSize;
 
             using (var inputStream = File.OpenRead(filepath))
             {
@@ -49,7 +49,7 @@ namespace AutoUpdater
             return await Task.FromResult((data, offset));
         }
 
-        public static async Task<bool> WriteChunk(string filepath, byte[] data, int byteOffset)
+        public static async Task<bool> WriteChunk(string filepath, byte[] data, long byteOffset)
         {
             Logger.Assert(File.Exists(filepath), Messages.InvalidArgument("filepath", Messages.FileNotFound(filepath)));
             Logger.Assert(data != null, Messages.InvalidArgument("data", Messages.NullReference("data")));

@@ -102,7 +102,7 @@ namespace AutoUpdater
             return $"Authentication error. {reason}";
         }
 
-        public static string IndexOutOfRange(string variableName, int value)
+        public static string IndexOutOfRange(string variableName, long value)
         {
             return $"Index for {variableName} is out of range: {value}";
         }

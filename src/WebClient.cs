@@ -35,7 +35,7 @@ namespace AutoUpdater
                 }
 
                 byte[] data = await response.Content.ReadAsByteArrayAsync();
-                int offset = int.Parse(response.Headers.GetValues("Chunk-Offset").First());
+                long offset = long.Parse(response.Headers.GetValues("Chunk-Offset").First());
                 size = long.Parse(response.Headers.GetValues("File-Size").First());
                 if (!await ChunkyFile.WriteChunk(downloadLocation, data, offset))
                 {

@@ -85,7 +85,7 @@ namespace AutoUpdater
                 return Fail(400, Messages.InvalidArgument("index", request.QueryString["index"]));
             }
 
-            (byte[] data, int offset) = await ChunkyFile.ReadChunk(BuildFilepath, index, ChunkSize);
+            (byte[] data, long offset) = await ChunkyFile.ReadChunk(BuildFilepath, index, ChunkSize);
             if (data == null || offset > size)
             {
                 return Fail(400, Messages.InvalidArgument("index", Messages.IndexOutOfRange("index", index)));

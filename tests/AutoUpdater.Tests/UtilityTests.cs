@@ -25,7 +25,7 @@ public class UtilityTests
         File.WriteAllBytes(path, content);
 
         var chunks = new[] { await ChunkyFile.ReadChunk(path, 0, 4), await ChunkyFile.ReadChunk(path, 1, 4), await ChunkyFile.ReadChunk(path, 2, 4) };
-        Assert.Equal(new[] { 0, 4, 8 }, chunks.Select(chunk => chunk.Item2));
+        Assert.Equal(new long[] { 0, 4, 8 }, chunks.Select(chunk => chunk.Item2));
         Assert.Equal(content, chunks.SelectMany(chunk => chunk.Item1));
 
         Assert.True(await ChunkyFile.WriteChunk(path, new byte[] { 42, 43 }, 3));
