@@ -48,6 +48,7 @@ public class UtilityTests
     {
         Assert.Equal(1.5f, 1500.ToUnit(ConversionExtensions.Unit.Kilo));
         Assert.Equal(1.5f, 1500L.ToUnit(ConversionExtensions.Unit.Kilo));
+        Assert.Equal(1.5f, 1500u.ToUnit(ConversionExtensions.Unit.Kilo));
         Assert.Equal(1500f, 1500.ToUnit(ConversionExtensions.Unit.Default));
     }
 
