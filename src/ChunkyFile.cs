@@ -46,7 +46,7 @@ namespace AutoUpdater
                 }
             }
 
-            return await Task.FromResult((data, offset));
+            return (data, offset);
         }
 
         public static async Task<bool> WriteChunk(string filepath, byte[] data, long byteOffset)
@@ -56,7 +56,7 @@ namespace AutoUpdater
             Logger.Assert(byteOffset >= 0, Messages.InvalidArgument("byteOffset", Messages.IndexOutOfRange("byteOffset", byteOffset)));
             if (data == null || !File.Exists(filepath) || byteOffset < 0)
             {
-                return await Task.FromResult(false);
+                return false;
             }
 
             using (var streamer = File.OpenWrite(filepath))
@@ -65,7 +65,7 @@ namespace AutoUpdater
                 await streamer.WriteAsync(data, 0, data.Length);
             }
 
-            return await Task.FromResult(true);
+            return true;
         }
     }
 }
