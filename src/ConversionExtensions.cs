@@ -31,13 +31,13 @@ namespace AutoUpdater
         public static float ToUnit(this int value, Unit unit)
         {
             int unitDivider = GetDivider(unit);
-            return unitDivider == (int) Unit.Default ? (float) value : (float) value / unitDivider;
+            return unitDivider == (int) Unit.Default ? value : (float) value / unitDivider;
         }
         
         public static float ToUnit(this uint value, Unit unit)
         {
             int unitDivider = GetDivider(unit);
-            return unitDivider == (int) Unit.Default ? value : (float) value / ((uint) unitDivider); 
+            return unitDivider == (int) Unit.Default ? value : (float) value / unitDivider; 
         }
         
         public static float ToUnit(this float value, Unit unit)
