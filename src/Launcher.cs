@@ -83,7 +83,7 @@ namespace AutoUpdater
             string localVersion = null;
             if (File.Exists(localVersionFile))
             {
-                localVersion = File.ReadAllText(Path.Combine(InstallFolder, LocalVersionFilepath));
+                localVersion = File.ReadAllText(localVersionFile);
                 if (localVersion == null)
                 {
                     var error = Messages.FileNotFound(localVersionFile);
