@@ -22,17 +22,17 @@ namespace AutoUpdater
             }
             
             byte[] bytes = Encoding.Unicode.GetBytes(text);
-            using (Aes encryptor = Aes.Create())
+            using (Aes aes = Aes.Create())
             {
                 Rfc2898DeriveBytes pwd = new Rfc2898DeriveBytes(key, new byte[]
                 {
                     0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00
                 });
-                encryptor.Key = pwd.GetBytes(32);
-                encryptor.IV = pwd.GetBytes(16);
+                aes.Key = pwd.GetBytes(32);
+                aes.IV = pwd.GetBytes(16);
                 using (MemoryStream ms = new MemoryStream())
                 {
-                    using (CryptoStream cs = new CryptoStream(ms, encryptor.CreateEncryptor(), CryptoStreamMode.Write))
+                    using (CryptoStream cs = new CryptoStream(ms, aes.CreateEncryptor(), CryptoStreamMode.Write))
                     {
                         cs.Write(bytes, 0, bytes.Length);
                         cs.Close();
@@ -60,17 +60,17 @@ namespace AutoUpdater
             
             text = text.Replace(" ","+");
             byte[] bytes = Convert.FromBase64String(text);
-            using (Aes encryptor = Aes.Create())
+            using (Aes aes = Aes.Create())
             {
                 Rfc2898DeriveBytes pwd = new Rfc2898DeriveBytes(key, new byte[]
                 {
                     0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00
                 });
-                encryptor.Key = pwd.GetBytes(32);
-                encryptor.IV = pwd.GetBytes(16);
+                aes.Key = pwd.GetBytes(32);
+                aes.IV = pwd.GetBytes(16);
                 using (MemoryStream ms = new MemoryStream())
                 {
-                    using (CryptoStream cs = new CryptoStream(ms, encryptor.CreateDecryptor(), CryptoStreamMode.Write))
+                    using (CryptoStream cs = new CryptoStream(ms, aes.CreateDecryptor(), CryptoStreamMode.Write))
                     {
                         cs.Write(bytes, 0, bytes.Length);
                         cs.Close();
