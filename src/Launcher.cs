@@ -58,11 +58,10 @@ namespace AutoUpdater
                 {
                     OnLaunchingGame?.Invoke();
                     await LaunchGame();
-                }
-
-                if (AutoLaunchGame && QuitOnLaunchGame)
-                {
-                    Application.Quit();
+                    if (QuitOnLaunchGame)
+                    {
+                        Application.Quit();
+                    }
                 }
                 
                 return;
