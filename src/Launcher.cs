@@ -56,12 +56,7 @@ namespace AutoUpdater
                 Logger.Error("Failed to update game, no internet connection.");
                 if (AutoLaunchGame)
                 {
-                    OnLaunchingGame?.Invoke();
-                    await LaunchGame();
-                    if (QuitOnLaunchGame)
-                    {
-                        Application.Quit();
-                    }
+                    await LaunchGameAndQuit();
                 }
                 
                 return;
@@ -98,12 +93,7 @@ namespace AutoUpdater
             {
                 if (AutoLaunchGame)
                 {
-                    OnLaunchingGame?.Invoke();
-                    await LaunchGame();
-                    if (QuitOnLaunchGame)
-                    {
-                        Application.Quit();
-                    }
+                    await LaunchGameAndQuit();
                 }
             }
             else
@@ -129,13 +119,18 @@ namespace AutoUpdater
                 Logger.Info($"Installed game {DownloadLocation} into {InstallFolder}");
                 if (AutoLaunchGame)
                 {
-                    OnLaunchingGame?.Invoke();
-                    await LaunchGame();
-                    if (QuitOnLaunchGame)
-                    {
-                        Application.Quit();
-                    }
+                    await LaunchGameAndQuit();
                 }
+            }
+        }
+
+        private async Task LaunchGameAndQuit()
+        {
+            OnLaunchingGame?.Invoke();
+            await LaunchGame();
+            if (QuitOnLaunchGame)
+            {
+                Application.Quit();
             }
         }
     }
